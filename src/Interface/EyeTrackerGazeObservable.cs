@@ -1,0 +1,70 @@
+using System;
+using System.Collections.Generic;
+using Tobii.Ivt.import;
+
+namespace Tobii.Ivt.Interface
+{
+    internal class EyeTrackerGazeObservable : IObservable<Timestamped<RecordedTwoEyedGazeData>>
+    {
+        private readonly Dictionary<Token, IObserver<Timestamped<RecordedTwoEyedGazeData>>> _observers
+            = new Dictionary<Token, IObserver<Timestamped<RecordedTwoEyedGazeData>>>();
+
+        private readonly Dictionary<string, List<string>> _offlineDataDictionary
+             = new Dictionary<string, List<string>>();
+
+      
+        public EyeTrackerGazeObservable()
+        {
+           
+        }
+
+        internal void Exit()
+        {
+            foreach (var subscriber in _observers.Values)
+            {
+                subscriber.OnCompleted();
+            }
+        }
+
+        public void AppendData(Timestamped<RecordedTwoEyedGazeData> timestampedData)
+        {
+            foreach (var subscriber in _observers.Values)
+            {
+                subscriber.OnNext(timestampedData);
+            }
+        }
+
+        public IDisposable Subscribe(IObserver<Timestamped<RecordedTwoEyedGazeData>> observer)
+        {
+            var token = new Token(this);
+            _observers.Add(token, observer);
+            return token;
+        }
+
+        private void RemoveSubscriber(Token token)
+        {
+            _observers.Remove(token);
+        }
+
+        private class Token : IDisposable
+        {
+            private readonly EyeTrackerGazeObservable _parent;
+
+            public Token(EyeTrackerGazeObservable parent)
+            {
+                _parent = parent;
+            }
+
+            public void Dispose()
+            {
+                _parent.RemoveSubscriber(this);
+            }
+        }
+    
+
+
+        private Vector3Df Average(Vector3Df p1, Vector3Df p2) { return new Vector3Df((p1.X + p2.X) / 2f, (p1.Y + p2.Y) / 2f, (p1.Z + p2.Z) / 2f); }
+        private Vector3Df MakeVector(Point3Df p1, Point3Df p2) { return new Vector3Df(p2.X - p1.X, p2.Y - p1.Y, p2.Z - p1.Z); }
+
+    }
+}

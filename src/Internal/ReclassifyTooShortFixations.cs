@@ -1,0 +1,34 @@
+using System.Collections.Generic;
+using Tobii.Ivt.import;
+
+namespace Tobii.Ivt.Internal
+{
+    internal sealed class ReclassifyTooShortFixations : ISingleInputTransform<EyeMovement, EyeMovement>
+    {
+        private readonly Duration _minimumFixationDuration;
+
+        public ReclassifyTooShortFixations(Duration minimumFixationDuration)
+        {
+            _minimumFixationDuration = minimumFixationDuration;
+        }
+
+        public IEnumerable<EyeMovement> Transform(IEnumerable<EyeMovement> input)
+        {
+            foreach (var eyeMovement in input)
+            {
+
+                if (eyeMovement is Fixation && eyeMovement.Interval.Duration() < _minimumFixationDuration)
+                {
+                    var unknown = new UnknownEyeMovement(
+                        eyeMovement.Interval,
+                        eyeMovement.AverageVelocity);
+                    yield return unknown;
+                }
+                else
+                {
+                    yield return eyeMovement;
+                }
+            }
+        }
+    }
+}

@@ -1,0 +1,5 @@
+namespace Tobii.Ivt
+{   
+    public enum NoiseReduction { MovingMedian, MovingAverage, None}; 
+ 
+}
