@@ -164,8 +164,8 @@ namespace Tobii.Ivt.Interface
         public void ExitFilter()
 {
     _terminate = true;
-    _callbackThread.Join();    
     _obs.Exit();
+    _callbackThread.Join();    
     
 }
      
@@ -294,7 +294,7 @@ namespace Tobii.Ivt.Interface
         private void CallbackThread()
         {
 
-            foreach (var e in _reclassifiedSaccades)
+            foreach (var e in _reclassifiedSaccades ?? _reclassifiedShortFixations ?? _dataWithmergedFixations ?? _classified.Select(c => c.EyeMovement))
             {
                 OnResult?.Invoke(e);
                 if (_terminate)

@@ -4,7 +4,7 @@ using Duration = Tobii.Ivt.import.Duration;
 using ISingleInputTransform = Tobii.Ivt.import.ISingleInputTransform<Tobii.Ivt.CombinedGazeData, Tobii.Ivt.Internal.GazeDataWithVelocity>;
 using IBasicSingleInputTransform = Tobii.Ivt.import.IBasicSingleInputTransform<Tobii.Ivt.CombinedGazeData, Tobii.Ivt.Internal.GazeDataWithVelocity>;
 using RandomAccessQueue = Tobii.Ivt.import.RandomAccessQueue<Tobii.Ivt.CombinedGazeData>;
-using Verify = Tobii.Ivt.import.Verify;
+using ArgumentChecker = Tobii.Ivt.import.ArgumentChecker;
 
 namespace Tobii.Ivt.Internal
 {
@@ -58,7 +58,7 @@ namespace Tobii.Ivt.Internal
                     if (windowSizeInSamples == 0)
                     {
                         windowSizeInSamples = GazeVelocityCalculatorHelper.CalculateWindowSizeFromSamplingInterval(_windowLength, _samplingInterval);
-                        Verify.IsPositive(windowSizeInSamples, nameof(windowSizeInSamples));
+                        ArgumentChecker.VerifyIsPositive(windowSizeInSamples, nameof(windowSizeInSamples));
                     }
 
                     windowQueue = RandomAccessQueue.NewFixedSizeQueue(windowSizeInSamples);
