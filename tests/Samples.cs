@@ -70,8 +70,7 @@ namespace Tobii.Ivt.Tests
                     ? new LowPassMovingMedianFilter(true, config.NoiseReductionWindowSizeAsNumberOfSamples).Transform(oneEyed)
                     : oneEyed;
             var withVelocity = Velocity(config).Transform(filtered);
-            var sampleLength = 1000000 / (int)config.SamplingFrequency;
-            var classified = new BasicIvtClassifier(config.IvtClassifierFixationVelocityThresholdDegreesPerSecond, sampleLength, (int)config.MaxTimeBetweenFixationsMilliSeconds * 1000)
+            var classified = new BasicIvtClassifier(config.IvtClassifierFixationVelocityThresholdDegreesPerSecond, SampleLength(config), (int)config.MaxTimeBetweenFixationsMilliSeconds * 1000)
                 .Transform(withVelocity);
             if (!config.MergeAdjacentFixationsEnabled)
                 return classified.Select(c => c.EyeMovement);
@@ -84,11 +83,12 @@ namespace Tobii.Ivt.Tests
 
         public static GazeVelocityCalculator Velocity(IvtConfiguration config)
         {
-            var sampleLength = 1000000 / (int)config.SamplingFrequency;
             return new GazeVelocityCalculator(
                 Duration.FromMilliseconds((long)config.VelocityCalculatorWindowLengthMilliSeconds),
-                Duration.FromMicroseconds(sampleLength));
+                Duration.FromMicroseconds(SampleLength(config)));
         }
+
+        private static int SampleLength(IvtConfiguration config) => 1000000 / (int)config.SamplingFrequency;
 
         public static MergeFixationsFilter Merge(IvtConfiguration config)
         {
