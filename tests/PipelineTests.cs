@@ -1,6 +1,8 @@
+using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reactive.Linq;
+using System.Threading.Tasks;
 using Tobii.Ivt.import;
 using Tobii.Ivt.Interface;
 using Tobii.Ivt.Internal;
@@ -40,6 +42,18 @@ namespace Tobii.Ivt.Tests
             Assert.Equal(0.2f, ((Fixation)movements[0]).GazePosition.X, 4);
             Assert.Equal(0.8f, ((Fixation)movements[2]).GazePosition.X, 4);
             Assert.Equal(20, ((Fixation)movements[2]).GazeDirection.AngleInDegreesToNormalized(Direction(0)), 2);
+        }
+
+        [Fact]
+        public void AnEnumerationThatStartsAfterExitEnds()
+        {
+            var observable = new EyeTrackerGazeObservable();
+            observable.Exit();
+
+            var ended = Task.Run(() => Join(new IvtConfiguration(60), observable.ToEnumerable()).ToList());
+
+            Assert.True(ended.Wait(TimeSpan.FromSeconds(5)));
+            Assert.Empty(ended.Result);
         }
 
         [Fact]

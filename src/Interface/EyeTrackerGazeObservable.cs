@@ -12,6 +12,8 @@ namespace Tobii.Ivt.Interface
         private readonly Dictionary<string, List<string>> _offlineDataDictionary
              = new Dictionary<string, List<string>>();
 
+        private bool _exited;
+
       
         public EyeTrackerGazeObservable()
         {
@@ -20,30 +22,46 @@ namespace Tobii.Ivt.Interface
 
         internal void Exit()
         {
-            foreach (var subscriber in _observers.Values)
+            lock (_observers)
             {
-                subscriber.OnCompleted();
+                _exited = true;
+                foreach (var subscriber in _observers.Values)
+                {
+                    subscriber.OnCompleted();
+                }
             }
         }
 
         public void AppendData(Timestamped<RecordedTwoEyedGazeData> timestampedData)
         {
-            foreach (var subscriber in _observers.Values)
+            lock (_observers)
             {
-                subscriber.OnNext(timestampedData);
+                foreach (var subscriber in _observers.Values)
+                {
+                    subscriber.OnNext(timestampedData);
+                }
             }
         }
 
         public IDisposable Subscribe(IObserver<Timestamped<RecordedTwoEyedGazeData>> observer)
         {
             var token = new Token(this);
-            _observers.Add(token, observer);
+            lock (_observers)
+            {
+                _observers.Add(token, observer);
+                // A subscriber that comes after Exit is completed at once, so it does not wait forever.
+                if (_exited)
+                    observer.OnCompleted();
+            }
             return token;
         }
 
         private void RemoveSubscriber(Token token)
         {
-            _observers.Remove(token);
+            lock (_observers)
+            {
+                _observers.Remove(token);
+            }
         }
 
         private class Token : IDisposable

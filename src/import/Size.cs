@@ -102,8 +102,9 @@ namespace Tobii.Ivt.import
 
         public override int GetHashCode()
         {
-            return _width.GetHashCode() * 397 ^
-                   _height.GetHashCode();
+            // Equals allows an epsilon, so sizes it calls equal may differ slightly; they must still
+            // share a hash code, and only one code for all sizes ensures that.
+            return 0;
         }
 
         public override string ToString()

@@ -12,6 +12,10 @@ namespace Tobii.Ivt.import
 		public static Vector2D Normalize(this Vector2D vector)
 		{
 			var length = vector.Length;
+			// A near-zero vector is returned unchanged rather than divided into NaN components.
+			if (length.EqualByEpsilon(0))
+				return vector;
+
 			// Divides each component by the length, so (3, 4) with length 5 becomes (0.6, 0.8).
 			return new Vector2D(vector.X / length, vector.Y / length);
 		}
