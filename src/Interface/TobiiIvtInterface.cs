@@ -121,7 +121,7 @@ namespace Tobii.Ivt.Interface
 
             var sampleLength = 1000000 / (int)_ivtConfig.SamplingFrequency;
             _velocityCalculator = new GazeVelocityCalculator(
-                Duration.FromMilliseconds((long)_ivtConfig.VelocityCalculatorWindowLengthMilliSeconds),
+                Duration.FromMilliseconds(_ivtConfig.VelocityCalculatorWindowLengthMilliSeconds),
                 Duration.FromMicroseconds(sampleLength));
 
             _gazeDataWithVelocity = _velocityCalculator.Transform(_filteredOneEyedGazeData);

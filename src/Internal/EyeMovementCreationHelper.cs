@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 
-using ITimeInterval = Tobii.Ivt.import.ITimeInterval;
 using PointInTime = Tobii.Ivt.import.PointInTime;
 using TimeInterval = Tobii.Ivt.import.TimeInterval;
 using Vector3Df = Tobii.Ivt.import.Vector3Df;
@@ -38,18 +37,18 @@ namespace Tobii.Ivt.Internal
             switch (eyeMovementType)
             {
                 case EyeMovementType.Fixation:
-                    eyeMovement = new Fixation((ITimeInterval)interval, creationData.AverageVelocity, creationData.AverageGazePosition, creationData.AverageGazeDirection);
+                    eyeMovement = new Fixation(interval, creationData.AverageVelocity, creationData.AverageGazePosition, creationData.AverageGazeDirection);
                     break;
                 case EyeMovementType.Saccade:
-                    eyeMovement = new Saccade((ITimeInterval)interval, creationData.AverageVelocity, creationData.PeakVelocity);
+                    eyeMovement = new Saccade(interval, creationData.AverageVelocity, creationData.PeakVelocity);
                     break;
 
                 case EyeMovementType.Invalid:
-                    eyeMovement = new EyesNotFoundMovement((ITimeInterval)interval);
+                    eyeMovement = new EyesNotFoundMovement(interval);
                     break;
 
                 case EyeMovementType.Unknown:
-                    eyeMovement = new UnknownEyeMovement((ITimeInterval)interval, creationData.AverageVelocity);
+                    eyeMovement = new UnknownEyeMovement(interval, creationData.AverageVelocity);
                     break;
 
                 default:
