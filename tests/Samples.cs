@@ -84,7 +84,7 @@ namespace Tobii.Ivt.Tests
         public static GazeVelocityCalculator Velocity(IvtConfiguration config)
         {
             return new GazeVelocityCalculator(
-                Duration.FromMilliseconds((long)config.VelocityCalculatorWindowLengthMilliSeconds),
+                Duration.FromMilliseconds(config.VelocityCalculatorWindowLengthMilliSeconds),
                 Duration.FromMicroseconds(SampleLength(config)));
         }
 
