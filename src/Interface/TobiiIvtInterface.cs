@@ -174,9 +174,7 @@ namespace Tobii.Ivt.Interface
             var gazePointEstimation = rightEyeGazePoint.Subtract(_lastLeftGazePointToRightGazePointOffset);
             var gazeOriginEstimation = rightEyeGazeOrigin.Subtract(_lastLeftEyeToRightEyeOffset);
 
-            var vectorToGazeOrigin = MakeVector(gazePointEstimation, gazeOriginEstimation);
-
-            return vectorToGazeOrigin;
+            return MakeVector(gazePointEstimation, gazeOriginEstimation);
         }
 
 
@@ -187,9 +185,7 @@ namespace Tobii.Ivt.Interface
             var gazeOriginEstimation = leftEyeGazeOrigin.Add(_lastLeftEyeToRightEyeOffset);
 
 
-            var vectorToGazeOrigin = MakeVector(gazePointEstimation, gazeOriginEstimation);
-
-            return vectorToGazeOrigin;
+            return MakeVector(gazePointEstimation, gazeOriginEstimation);
         }
 
 

@@ -19,10 +19,9 @@ namespace Tobii.Ivt.Internal
 
                 if (eyeMovement is Fixation && eyeMovement.Interval.Duration() < _minimumFixationDuration)
                 {
-                    var unknown = new UnknownEyeMovement(
+                    yield return new UnknownEyeMovement(
                         eyeMovement.Interval,
                         eyeMovement.AverageVelocity);
-                    yield return unknown;
                 }
                 else
                 {

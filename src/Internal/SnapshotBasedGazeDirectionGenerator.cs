@@ -10,8 +10,7 @@ namespace Tobii.Ivt.Internal
             foreach (var gazeData in input)
             {
                 var vector = new Vector3Df(gazeData.GazePosition.X, gazeData.GazePosition.Y, 0.5f).Normalize();
-                var newGazeData = new CombinedGazeData(gazeData.Timestamp, gazeData.GazePosition, vector, gazeData.IsValid);
-                yield return newGazeData;
+                yield return new CombinedGazeData(gazeData.Timestamp, gazeData.GazePosition, vector, gazeData.IsValid);
             }
         }
     }

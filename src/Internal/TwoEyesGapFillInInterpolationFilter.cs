@@ -186,15 +186,10 @@ namespace Tobii.Ivt.Internal
         {
             var multiInput = new MultiConsumerEnumerable<Timestamped<RecordedTwoEyedGazeData>>(input);
 
-            var leftEnumeratorCreator = multiInput;
-            var rightEnumeratorCreator = multiInput;
-            var combinedDirectionCreator = multiInput;
-            var combinedPosition3DCreator = multiInput;
-
-            var leftFiltered = _oneEyeFilter.Transform(leftEnumeratorCreator.Select(TwoEyedToLeftEye));
-            var rightFiltered = _oneEyeFilter.Transform(rightEnumeratorCreator.Select(TwoEyedToRightEye));
-            var combinedDirectionFiltered = _combinedDirectionFilter.Transform(combinedDirectionCreator.Select(TwoEyedToCombinedDirection));
-            var combinedPosition3DFiltered = _combinedPosition3DFilter.Transform(combinedPosition3DCreator.Select(TwoEyedToCombinedPosition3D));
+            var leftFiltered = _oneEyeFilter.Transform(multiInput.Select(TwoEyedToLeftEye));
+            var rightFiltered = _oneEyeFilter.Transform(multiInput.Select(TwoEyedToRightEye));
+            var combinedDirectionFiltered = _combinedDirectionFilter.Transform(multiInput.Select(TwoEyedToCombinedDirection));
+            var combinedPosition3DFiltered = _combinedPosition3DFilter.Transform(multiInput.Select(TwoEyedToCombinedPosition3D));
 
             using (var rightEnumerator = rightFiltered.GetEnumerator())
             using (var combinedDirectionEnumerator = combinedDirectionFiltered.GetEnumerator())

@@ -583,7 +583,7 @@ namespace Tobii.Ivt.import
         public override int GetHashCode()
         {
             // Hashing the same long that Equals compares gives equal durations equal hash codes.
-            return (this._microseconds).GetHashCode();
+            return _microseconds.GetHashCode();
         }
 
         /// <summary>

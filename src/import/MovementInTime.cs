@@ -484,7 +484,7 @@ namespace Tobii.Ivt.import
         public override int GetHashCode()
         {
             // Hashes the same signed count that Equals compares.
-            return (this.TotalMicroseconds()).GetHashCode();
+            return TotalMicroseconds().GetHashCode();
         }
 
         /// <summary>
