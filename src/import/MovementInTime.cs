@@ -154,7 +154,7 @@ namespace Tobii.Ivt.import
         {
             // Whole milliseconds are scaled by 1000 with the sign kept, so -3 ms gives -3 000
             // microseconds.
-            return new MovementInTime(milliseconds * 1000L);
+            return new MovementInTime(milliseconds * GazeTimestampUnitHelper.MillisecondToMicrosecond);
         }
 
         /// <summary>

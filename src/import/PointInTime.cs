@@ -129,7 +129,7 @@ namespace Tobii.Ivt.import
         {
             // Integer division truncates toward zero, so 15 ticks become 1 microsecond and -15
             // ticks become -1.
-            return FromMicroseconds( ticks / 10 );
+            return FromMicroseconds( ticks / Ticks.PerMicroSecond );
         }
 
         public static bool operator ==( PointInTime left, PointInTime right )
