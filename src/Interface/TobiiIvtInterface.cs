@@ -55,7 +55,7 @@ namespace Tobii.Ivt.Interface
         private IEnumerable<EyeMovementWithAveragedGaze> _classified;
 
         private MergeFixationsFilter _mergeFixationsFilter;
-        private IEnumerable<EyeMovement> _dataWithmergedFixations;
+        private IEnumerable<EyeMovement> _dataWithMergedFixations;
 
         private ReclassifyTooShortFixations _reclassifyTooShortFixations;
         private IEnumerable<EyeMovement> _reclassifiedShortFixations;
@@ -134,12 +134,12 @@ namespace Tobii.Ivt.Interface
             if (_ivtConfig.MergeAdjacentFixationsEnabled)
             {
                 _mergeFixationsFilter = new MergeFixationsFilter(Duration.FromMilliseconds(_ivtConfig.MaxTimeBetweenFixationsMilliSeconds), _ivtConfig.MaxAngleBetweenFixationsDegrees);
-                _dataWithmergedFixations = _mergeFixationsFilter.Transform(_classified);
+                _dataWithMergedFixations = _mergeFixationsFilter.Transform(_classified);
 
                 if (_ivtConfig.DiscardTooShortFixationsEnabled)
                 {
                     _reclassifyTooShortFixations = new ReclassifyTooShortFixations(Duration.FromMilliseconds(_ivtConfig.DiscardTooShortFixationsMinimumFixationDurationMilliSeconds));
-                    _reclassifiedShortFixations = _reclassifyTooShortFixations.Transform(_dataWithmergedFixations);
+                    _reclassifiedShortFixations = _reclassifyTooShortFixations.Transform(_dataWithMergedFixations);
 
                     if (_ivtConfig.ReclassifyAsSaccadeEnabled)
                     {
@@ -290,7 +290,7 @@ namespace Tobii.Ivt.Interface
         private void CallbackThread()
         {
 
-            foreach (var e in _reclassifiedSaccades ?? _reclassifiedShortFixations ?? _dataWithmergedFixations ?? _classified.Select(c => c.EyeMovement))
+            foreach (var e in _reclassifiedSaccades ?? _reclassifiedShortFixations ?? _dataWithMergedFixations ?? _classified.Select(c => c.EyeMovement))
             {
                 OnResult?.Invoke(e);
                 if (_terminate)

@@ -138,7 +138,7 @@ namespace Tobii.Ivt.Internal
             OneEyeData left,
             OneEyeData right,
             Vector3Df combinedGazeDirection,
-            Point3Df combinedGazePozition3D)
+            Point3Df combinedGazePosition3D)
         {
             var validity = GetValidity(left, right);
 
@@ -155,7 +155,7 @@ namespace Tobii.Ivt.Internal
                 right.PupilPosition,
                 left.Gaze3DPosition,
                 right.Gaze3DPosition,
-                combinedGazePozition3D,
+                combinedGazePosition3D,
                 0L
                 );
 

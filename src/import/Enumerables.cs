@@ -570,21 +570,21 @@ namespace Tobii.Ivt.import
             var count = 0;
             // Plain sequences are written into an array with capacity slots, and the condition is
             // checked before each write, so no item is stored past capacity.
-            var hoping = new TSource[capacity];
+            var buffer = new TSource[capacity];
             foreach (var item in source)
             {
                 ArgumentChecker.VerifyRangeCondition(count < capacity, nameof(capacity), "Capacity should be greater or equal than count of elements in enumerable.");
-                hoping[count++] = item;
+                buffer[count++] = item;
             }
 
             // Unused trailing slots are trimmed: capacity 10 with 4 items is resized to 4. When
             // count equals capacity, the buffer is returned without a copy.
             if (count != capacity)
             {
-                Array.Resize(ref hoping, count);
+                Array.Resize(ref buffer, count);
             }
 
-            return hoping;
+            return buffer;
         }
 
         /// <summary>
@@ -676,13 +676,13 @@ namespace Tobii.Ivt.import
             // Take(2) stops as soon as a second distinct key appears, so the scan rarely reaches
             // the end. For value types, a default such as 0 for int looks the same as a unique
             // item equal to it.
-            var temp = source.DistinctBy(selector).Take(2).ToArray();
-            if (temp.Length != 1)
+            var firstTwoDistinct = source.DistinctBy(selector).Take(2).ToArray();
+            if (firstTwoDistinct.Length != 1)
             {
                 return default(T);
             }
 
-            return temp[0];
+            return firstTwoDistinct[0];
         }
     }
 }

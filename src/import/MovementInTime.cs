@@ -282,30 +282,30 @@ namespace Tobii.Ivt.import
         }
 
         /// <summary>
-        /// Divide a movement by a given numerator
+        /// Divide a movement by a given divisor
         /// </summary>
         /// <param name="me">The movement to divide</param>
-        /// <param name="numerator">The numerator to divide with</param>
+        /// <param name="divisor">The divisor to divide with</param>
         /// <returns>A new movement</returns>
         /// 
-        public static MovementInTime operator /(MovementInTime me, double numerator)
+        public static MovementInTime operator /(MovementInTime me, double divisor)
         {
             // Convert.ToInt64 applies the same half-to-even rounding. Dividing by zero gives
             // infinity or NaN, which it rejects with OverflowException.
             return new MovementInTime(Convert.ToInt64(
-                me.TotalMicroseconds() / numerator));
+                me.TotalMicroseconds() / divisor));
         }
 
         /// <summary>
-        /// Divide a movement by a given numerator
+        /// Divide a movement by a given divisor
         /// </summary>
         /// <param name="me">The movement to divide</param>
-        /// <param name="numerator">The numerator to divide with</param>
+        /// <param name="divisor">The divisor to divide with</param>
         /// <returns>A new movement</returns>
         /// 
-        public static MovementInTime Divide(MovementInTime me, double numerator)
+        public static MovementInTime Divide(MovementInTime me, double divisor)
         {
-            return me / numerator;
+            return me / divisor;
         }
 
         /// <summary>
