@@ -85,9 +85,7 @@ namespace Tobii.Ivt.Internal
                         // We didn't find enough gaze points to calculate velocity, so out the rest as-is
                         while (windowQueue.Count > 0)
                         {
-                            var remainingElement = windowQueue.Dequeue();
-
-                            yield return remainingElement.AsGazeDataWithUnknownVelocity();
+                            yield return windowQueue.Dequeue().AsGazeDataWithUnknownVelocity();
                         }
 
                         continue;
@@ -99,9 +97,7 @@ namespace Tobii.Ivt.Internal
 
                         while (windowQueue.Count > 0)
                         {
-                            var element = windowQueue.Dequeue();
-
-                            yield return element.AsGazeDataWithUnknownVelocity();
+                            yield return windowQueue.Dequeue().AsGazeDataWithUnknownVelocity();
                         }
 
                         continue;

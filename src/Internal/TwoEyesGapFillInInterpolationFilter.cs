@@ -34,9 +34,7 @@ namespace Tobii.Ivt.Internal
 
         private static Vector3Df LinearInterpolation(Single factor, Vector3Df validBeforeGap, Vector3Df validAfterGap)
         {
-            var gazeDirectionInterpolated = validAfterGap.Subtract(validBeforeGap);
-            gazeDirectionInterpolated = gazeDirectionInterpolated.Multiply(factor);
-            return gazeDirectionInterpolated.Add(validBeforeGap);
+            return validAfterGap.Subtract(validBeforeGap).Multiply(factor).Add(validBeforeGap);
         }
 
         private static OneEyeData OneEyeGetInterpolated(OneEyeData gd, OneEyeData validBeforeGap, OneEyeData validAfterGap)
